@@ -88,7 +88,7 @@ namespace CCSample1
 			string xpath1;
 			// Matches documents whose memberlist holds a member fitting the values now in the
 			// member panel.
-			xpath1 = "/ND[memberlist/" + member.ToXPathPredicate("")+"]";
+			xpath1 = "/ND[memberlist[" + member.ToXPathPredicate("")+"]]";
 			resultxml = neo.queryXML(xpath1);
 			TextBox1.Text = TextBox1.Text + resultxml + "\r\n";
 			// Fills the member and MetaData panels from match 0 of the result.

@@ -78,10 +78,9 @@ namespace CalvaVo.PanelControl {
 			doc.XmlResolver = null;
 			doc.LoadXml(results);
 
-			// Here the record is taken from the first child of the document, while the private
-			// overload below uses the second child, which skips a leading node such as an XML
-			// declaration.
-			XmlNode foo = doc.ChildNodes[0].ChildNodes[record];
+			// The record is taken from the second child of the document, as in the private overload
+			// below, which skips a leading node such as an XML declaration.
+			XmlNode foo = doc.ChildNodes[1].ChildNodes[record];
 			populateFields(foo, panel);
 		}
 
@@ -169,7 +168,7 @@ namespace CalvaVo.PanelControl {
 			StringBuilder sb = new StringBuilder("/ND/");
 			sb.Append(panel.ID);
 			sb.Append("[");
-			// Passing "root" gives child predicates an empty prefix, so they begin with "/"
+			// Passing "root" gives child predicates the prefix ".", so they begin with "./"
 			// relative to the panel element.
 			sb.Append(panel.ToXPathPredicate("root"));
 			sb.Append("]");
@@ -191,8 +190,8 @@ namespace CalvaVo.PanelControl {
 
 		private void traverseClearControl(Control parentControl) {
 			foreach (Control control in parentControl.Controls) {
-				if (control is XMSPanelControl) {
-					((XMSPanelControl) control).Clear((XMSPanelControl)control);
+				if (control is XMSControl) {
+					((XMSControl) control).Clear();
 				} else {
 					this.traverseClearControl(control);
 				}
@@ -322,7 +321,7 @@ namespace CalvaVo.PanelControl {
 			StringBuilder result = new StringBuilder();
 			// A nested panel prefixes its children's paths with its own ID, so a text box inside
 			// panel P yields "P/Field=..." under the outer panel.
-			prependValue = (prependValue.Equals("root") ? "": this.ID);
+			prependValue = (prependValue.Equals("root") ? ".": this.ID);
 			
 			foreach (Control child in this.Controls) {
 				if (child is XMSControl) {
