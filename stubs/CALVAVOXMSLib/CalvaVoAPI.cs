@@ -64,7 +64,7 @@ namespace CALVAVOXMSLib {
 					XmlDocument source = Load(xml);
 					int count = 0;
 					foreach (XmlDocument doc in documents) {
-						foreach (XmlNode node in doc.SelectNodes(xpath)) {
+						foreach (XmlNode node in Select(doc, xpath)) {
 							XmlNode replacement = SamePath(node, source);
 							if (replacement != null && node.ParentNode != null) {
 								node.ParentNode.ReplaceChild(doc.ImportNode(replacement, true), node);
@@ -84,7 +84,7 @@ namespace CALVAVOXMSLib {
 				try {
 					int count = 0;
 					foreach (XmlDocument doc in documents.ToArray()) {
-						foreach (XmlNode node in doc.SelectNodes(xpath)) {
+						foreach (XmlNode node in Select(doc, xpath)) {
 							if (node == doc.DocumentElement) {
 								documents.Remove(doc);
 							} else if (node.ParentNode != null) {
@@ -100,6 +100,15 @@ namespace CALVAVOXMSLib {
 					return Error(e);
 				}
 			}
+		}
+
+		// The nodes are read before any is changed, as the list that SelectNodes gives is read lazily.
+		private static List<XmlNode> Select(XmlDocument doc, string xpath) {
+			List<XmlNode> nodes = new List<XmlNode>();
+			foreach (XmlNode node in doc.SelectNodes(xpath)) {
+				nodes.Add(node);
+			}
+			return nodes;
 		}
 
 		// Finds in source the first element whose path of element names from the root is that of node.
