@@ -10,6 +10,8 @@ namespace Tests {
 	// the form back with its hidden fields, the typed fields and the clicked button's name.
 	public class PageTests {
 		private static readonly string Url = Environment.GetEnvironmentVariable("SITE_URL") ?? "http://127.0.0.1:8080/WebForm1.aspx";
+		// A text field as the page renders it, its value group first; the field's name follows.
+		private const string TextInput = "<input type=\"text\"(?: value=\"([^\"]*)\")? name=\"";
 		private string html;
 		private string name = "member-" + Guid.NewGuid().ToString("N");
 
@@ -24,7 +26,7 @@ namespace Tests {
 			foreach (Match m in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\"")) {
 				form[m.Groups[1].Value] = WebUtility.HtmlDecode(m.Groups[2].Value);
 			}
-			foreach (Match m in Regex.Matches(html, "<input type=\"text\"(?: value=\"([^\"]*)\")? name=\"([^\"]+)\"")) {
+			foreach (Match m in Regex.Matches(html, TextInput + "([^\"]+)\"")) {
 				form[m.Groups[2].Value] = WebUtility.HtmlDecode(m.Groups[1].Value);
 			}
 			form["TextBox1"] = Log();
@@ -38,7 +40,7 @@ namespace Tests {
 		}
 
 		private string Field(string id) {
-			Match m = Regex.Match(html, "<input type=\"text\"(?: value=\"([^\"]*)\")? name=\"" + id + "\"");
+			Match m = Regex.Match(html, TextInput + id + "\"");
 			Assert.True(m.Success, id + " is not on the page");
 			return WebUtility.HtmlDecode(m.Groups[1].Value);
 		}
