@@ -93,10 +93,12 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void Query_with_every_field_empty_logs_the_servers_error_and_the_page_still_renders() {
+		public void Query_with_every_field_empty_fills_the_fields_from_a_stored_document() {
+			Click("StoreBtn", "name", name);
+			Click("ClearBtn");
 			Click("QueryBtn");
-			Assert.Contains("<error>", Log());
-			Field("name");
+			Assert.DoesNotContain("<error>", Log());
+			Assert.NotEqual("", Field("DocID"));
 		}
 	}
 }

@@ -48,9 +48,11 @@ namespace Tests {
 			XMSPanelControl panel = Add(page, new XMSPanelControl { ID = "P" });
 			Add(panel, new XMSPanelTextBox { ID = "tel", Text = "" });
 			Add(panel, new XMSPanelCheckBox { ID = "ok" });
+			Add(panel, new XMSPanelRadioButtonList { ID = "rank" }).Items.Add("High");
 			Add(panel, new XMSPanelTextBox { ID = "name", Text = "a\"b'c" });
 			string predicate = panel.ToXPathPredicate("");
 			Assert.Equal("P/name=concat(\"a\", '\"', \"b'c\")", predicate);
+			Assert.Contains("<rank></rank>", panel.ToXML());
 			XmlDocument doc = new XmlDocument();
 			doc.LoadXml("<ND><P><name>a\"b'c</name></P></ND>");
 			Assert.Single(doc.SelectNodes("/ND[" + predicate + "]"));

@@ -48,8 +48,11 @@ namespace CCSample1
 		{
 			InitializeComponent();
 			base.OnInit(e);
-			// ASP.NET creates a new page object for every request, so init is false here each time
-			// and this block connects and logs in on every postback.
+			// ASP.NET creates a new page object for every request, so the connection and its login
+			// are kept in the session and made once for each user.
+			neo = (CALVAVOXMSLib.CalvaVoAPI) Session["neo"];
+			SID = (string) Session["SID"];
+			init = neo != null;
 			if(init==false)
 			{
 				neo = new CALVAVOXMSLib.CalvaVoAPIClass();
@@ -59,6 +62,8 @@ namespace CCSample1
 				// Every query, store, update and delete below depends on this login.
 				SID = neo.login(member.UserName, member.Password);
 				init = true;
+				Session["neo"] = neo;
+				Session["SID"] = SID;
 			}
 		}
 		
@@ -87,8 +92,9 @@ namespace CCSample1
 			string resultxml;
 			string xpath1;
 			// Matches documents whose memberlist holds a member fitting the values now in the
-			// member panel.
-			xpath1 = "/ND[memberlist[" + member.ToXPathPredicate("")+"]]";
+			// member panel; with every field empty, every document with a memberlist.
+			string predicate = member.ToXPathPredicate("");
+			xpath1 = "/ND[memberlist" + (predicate.Length > 0 ? "[" + predicate + "]" : "") + "]";
 			resultxml = neo.queryXML(xpath1);
 			TextBox1.Text = TextBox1.Text + resultxml + "\r\n";
 			// Fills the member and MetaData panels from match 0 of the result.

@@ -22,8 +22,8 @@ namespace CalvaVo.PanelControl {
 			StringBuilder sb = new StringBuilder();
 
 			sb.Append("<" + this.ID + ">");
-			// Throws when nothing is selected, since SelectedItem is then null.
-			sb.Append(HttpUtility.HtmlEncode(this.SelectedItem.Text));
+			// With nothing selected, SelectedItem is null and the element is left empty.
+			sb.Append(this.SelectedItem == null ? "" : HttpUtility.HtmlEncode(this.SelectedItem.Text));
 			sb.Append("</" + this.ID + ">");
 
 			return sb.ToString();
@@ -60,7 +60,7 @@ namespace CalvaVo.PanelControl {
 			StringBuilder sb = new StringBuilder();
 	
 			// Only a selected item with non-empty text adds a search condition.
-			if (! this.SelectedItem.Text.Equals("")) {
+			if (this.SelectedItem != null && ! this.SelectedItem.Text.Equals("")) {
 				// the value of the control has been set, we should query for it
 				sb.Append(prependValue);
 				sb.Append("/");
