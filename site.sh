@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds everything and serves 001_CCSample1/src with fastcgi-mono-server4 behind nginx, both on
+# Builds everything and serves CCSample1 with fastcgi-mono-server4 behind nginx, both on
 # 127.0.0.1. Given a command, runs it once the page answers and stops both after it; else serves
 # until stopped (Ctrl+C).
 set -eu
@@ -8,7 +8,7 @@ PORT=${PORT:-8080}
 FASTCGI_PORT=${FASTCGI_PORT:-9001}
 dotnet build
 run=$PWD/.run
-site=$PWD/001_CCSample1/src
+site=$PWD/CCSample1
 mkdir -p "$run"
 cat > "$run/nginx.conf" <<CONF
 pid $run/nginx.pid;
