@@ -80,15 +80,15 @@ namespace CalvaVo.PanelControl {
 
 			// The record is taken from the second child of the document, as in the private overload
 			// below, which skips a leading node such as an XML declaration.
-			XmlNode foo = doc.ChildNodes[1].ChildNodes[record];
-			populateFields(foo, panel);
+			XmlNode recordNode = doc.ChildNodes[1].ChildNodes[record];
+			populateFields(recordNode, panel);
 		}
 
 		private void populatePanel(XmlDocument doc, int recordNumber) {
 			// The index counts every child node, text and comments included, and an index past the
 			// end gives null, which populateFields then ignores.
-			XmlNode foo = doc.ChildNodes[1].ChildNodes[recordNumber];
-			populateFields(foo, this);
+			XmlNode recordNode = doc.ChildNodes[1].ChildNodes[recordNumber];
+			populateFields(recordNode, this);
 		}
 
 		private void populateFields(XmlNode thisNode, Control parentControl) {
