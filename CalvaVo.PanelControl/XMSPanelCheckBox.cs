@@ -61,7 +61,7 @@ namespace CalvaVo.PanelControl {
 			if (this.Checked) {
 				// the value of the control has been set, we should query for it
 				sb.Append(prependValue);
-				sb.Append("/");
+				sb.Append(PATH_SEPARATOR);
 				sb.Append(this.ID);
 				sb.Append("=\"TRUE\"");
 			}

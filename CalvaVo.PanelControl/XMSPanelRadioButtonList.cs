@@ -63,7 +63,7 @@ namespace CalvaVo.PanelControl {
 			if (this.SelectedItem != null && ! this.SelectedItem.Text.Equals("")) {
 				// the value of the control has been set, we should query for it
 				sb.Append(prependValue);
-				sb.Append("/");
+				sb.Append(PATH_SEPARATOR);
 				sb.Append(this.ID);
 				sb.Append("=");
 				sb.Append(QuoteLiteral(this.SelectedItem.Text));
