@@ -214,9 +214,7 @@ namespace CalvaVo.PanelControl {
 		/// </summary>
 		/// <param name="panel">the panel to clear</param>
 		public void Clear(XMSPanelControl panel) {
-			ControlCollection childControls = panel.Controls;
-			for (System.Collections.IEnumerator i = childControls.GetEnumerator(); i.MoveNext(); ) {
-				Control control = (Control) i.Current;
+			foreach (Control control in panel.Controls) {
 				// XMSControl children, nested panels included, clear themselves; other controls
 				// are searched for XMSControls deeper down.
 				if (control is XMSControl) {
